@@ -15,7 +15,7 @@ namespace SendMailX
         /// <summary>
         /// Server SMTP
         /// </summary>
-        private static string _mailServer = "smtp.gmail.com";
+        private static string _mailServer = System.Configuration.ConfigurationManager.AppSettings["mailServer"] ?? "smtp.gmail.com";
 
         /// <summary>
         /// Mail port
