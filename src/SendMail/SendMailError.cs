@@ -225,9 +225,7 @@ namespace SendMailX
                     mailSend.DeliveryNotificationOptions = DeliveryNotificationOptions.OnFailure;
 
                     // Add file attach.
-                    System.Net.Mail.Attachment attachment;
-                    attachment = new System.Net.Mail.Attachment(pathToFileAttach);
-                    mailSend.Attachments.Add(attachment);
+                    mailSend.Attachments.Add(new System.Net.Mail.Attachment(pathToFileAttach));
 
                     mailClient.Send(mailSend);
                 }
@@ -279,9 +277,7 @@ namespace SendMailX
                     mailSend.DeliveryNotificationOptions = DeliveryNotificationOptions.OnFailure;
 
                     // Add file attach.
-                    System.Net.Mail.Attachment attachment;
-                    attachment = new System.Net.Mail.Attachment(pathToFileAttach);
-                    mailSend.Attachments.Add(attachment);
+                    mailSend.Attachments.Add(new System.Net.Mail.Attachment(pathToFileAttach));
 
                     mailClient.Send(mailSend);
                 }
